@@ -63,7 +63,7 @@ public class GarageWindow: BaseWindow
 
 		// The currency follows the car's isDiamondPrice flag. If the money is short, the shop
 		// popup opens for that same currency.
-		if(PlayerData.RemoveMoney(info.price, info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Coin))
+		if(PlayerData.RemoveMoney(info.price, info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Money))
 		{
 			Sounder.Play2D(FineBuyCar);
 
@@ -77,7 +77,7 @@ public class GarageWindow: BaseWindow
 		}
 		else
 		{
-			MainMenuController.current.OpenNoMoneyPopup(info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Coin);
+			MainMenuController.current.OpenNoMoneyPopup(info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Money);
 		}
 	}
 
@@ -91,7 +91,7 @@ public class GarageWindow: BaseWindow
 		int level = data.nowSpeedLevel + 1;
 		CarsList.LevelsOfParametr paramInfo = info.speed;
 
-		if(PlayerData.RemoveMoney(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin))
+		if(PlayerData.RemoveMoney(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money))
 		{
 			++data.nowSpeedLevel;
 
@@ -102,7 +102,7 @@ public class GarageWindow: BaseWindow
 		}
 		else
 		{
-			MainMenuController.current.OpenNoMoneyPopup(paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin);
+			MainMenuController.current.OpenNoMoneyPopup(paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money);
 		}
 	}
 
@@ -114,7 +114,7 @@ public class GarageWindow: BaseWindow
 		int level = data.nowPowerLevel + 1;
 		CarsList.LevelsOfParametr paramInfo = info.power;
 
-		if(PlayerData.RemoveMoney(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin))
+		if(PlayerData.RemoveMoney(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money))
 		{
 			Sounder.Play2D(FineUpgrateCar);
 			++data.nowPowerLevel;
@@ -124,7 +124,7 @@ public class GarageWindow: BaseWindow
 		}
 		else
 		{
-			MainMenuController.current.OpenNoMoneyPopup(paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin);
+			MainMenuController.current.OpenNoMoneyPopup(paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money);
 		}
 	}
 
@@ -136,7 +136,7 @@ public class GarageWindow: BaseWindow
 		int level = data.nowMobilityLevel + 1;
 		CarsList.LevelsOfParametr paramInfo = info.mobility;
 
-		if(PlayerData.RemoveMoney(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin))
+		if(PlayerData.RemoveMoney(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money))
 		{
 			Sounder.Play2D(FineUpgrateCar);
 			++data.nowMobilityLevel;
@@ -146,7 +146,7 @@ public class GarageWindow: BaseWindow
 		}
 		else
 		{
-			MainMenuController.current.OpenNoMoneyPopup(paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin);
+			MainMenuController.current.OpenNoMoneyPopup(paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money);
 		}
 	}
 
@@ -194,9 +194,9 @@ public class GarageWindow: BaseWindow
 		bBuy.SetActive(data == null && idShowedCar != CarsList.GetCountCar - 1);
 
 		CarsList.CarItem info = CarsList.GetCarInfo(idShowedCar);
-		priceBuyCar.SetMoneyType(info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Coin, true);
+		priceBuyCar.SetMoneyType(info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Money, true);
 		// The price shows white when affordable and red otherwise.
-		priceBuyCar.SetValue(info.price, PlayerData.IsEnoughtMoneyForRemove(info.price, info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Coin) ? Color.white : Color.red);
+		priceBuyCar.SetValue(info.price, PlayerData.IsEnoughtMoneyForRemove(info.price, info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Money) ? Color.white : Color.red);
 
 		TextName.SetText(info.name);
 
@@ -279,7 +279,7 @@ public class GarageWindow: BaseWindow
 			}
 			else
 			{
-				bool enoughMoney = PlayerData.IsEnoughtMoneyForRemove(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin);
+				bool enoughMoney = PlayerData.IsEnoughtMoneyForRemove(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money);
 				paramSpeed.SetPrice(paramInfo.prices[level], paramInfo.isDiamondPrice[level], enoughMoney);
 			}
 
@@ -292,7 +292,7 @@ public class GarageWindow: BaseWindow
 			}
 			else
 			{
-				bool enoughMoney = PlayerData.IsEnoughtMoneyForRemove(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin);
+				bool enoughMoney = PlayerData.IsEnoughtMoneyForRemove(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money);
 				paramPower.SetPrice(paramInfo.prices[level], paramInfo.isDiamondPrice[level], enoughMoney);
 			}
 
@@ -305,7 +305,7 @@ public class GarageWindow: BaseWindow
 			}
 			else
 			{
-				bool enoughMoney = PlayerData.IsEnoughtMoneyForRemove(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Coin);
+				bool enoughMoney = PlayerData.IsEnoughtMoneyForRemove(paramInfo.prices[level], paramInfo.isDiamondPrice[level] ? TypeGoods.Diamond : TypeGoods.Money);
 				paramMobility.SetPrice(paramInfo.prices[level], paramInfo.isDiamondPrice[level], enoughMoney);
 			}
 		}
