@@ -2,7 +2,6 @@
 // raises OnAdLoaded on the next engine frame, an interstitial is loaded at once), showing prints a
 // line, and a shown interstitial closes at once and raises OnAdClosed.
 using System;
-using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
@@ -27,32 +26,25 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition
     {
-        Top,
         Bottom
     }
 
     public class AdRequest
     {
-        public List<string> TestDevices { get; private set; }
-
-        private AdRequest(List<string> testDevices)
+        private AdRequest()
         {
-            TestDevices = testDevices;
         }
 
         public class Builder
         {
-            private readonly List<string> testDevices = new List<string>();
-
             public Builder AddTestDevice(string deviceId)
             {
-                testDevices.Add(deviceId);
                 return this;
             }
 
             public AdRequest Build()
             {
-                return new AdRequest(new List<string>(testDevices));
+                return new AdRequest();
             }
         }
     }

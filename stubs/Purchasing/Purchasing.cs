@@ -17,23 +17,17 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
         ProductUnavailable,
-        UserCancelled,
-        PaymentDeclined,
-        Unknown
+        PaymentDeclined
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public interface IPurchasingModule
@@ -69,8 +63,6 @@ namespace UnityEngine.Purchasing
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
 
-        void OnInitializeFailed(InitializationFailureReason error);
-
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 
         void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
@@ -79,12 +71,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public ProductType type { get; private set; }
 
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -160,7 +150,7 @@ namespace UnityEngine.Purchasing
         {
             if (products.Exists(p => p.id == id))
                 return this;
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }

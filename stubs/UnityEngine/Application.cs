@@ -102,31 +102,13 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) => Keys.ContainsKey(key);
-        public static void DeleteKey(string key) => Keys.Remove(key);
         public static void DeleteAll() => Keys.Clear();
 
         public static void SetString(string key, string value) => Keys[key] = value;
-        public static void SetInt(string key, int value) => Keys[key] = value;
-        public static void SetFloat(string key, float value) => Keys[key] = value;
 
         public static string GetString(string key, string defaultValue = "")
         {
             return Keys.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            // Numbers read back from the file come as long/double.
-            if (!Keys.TryGetValue(key, out var v))
-                return defaultValue;
-            return v is int i ? i : v is long n ? (int)n : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            if (!Keys.TryGetValue(key, out var v))
-                return defaultValue;
-            return v is float f ? f : v is double d ? (float)d : defaultValue;
         }
 
         public static void Save()

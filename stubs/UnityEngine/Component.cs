@@ -20,14 +20,9 @@ namespace UnityEngine
         public bool CompareTag(string tag) => go.CompareTag(tag);
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => go.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -47,8 +42,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
-
         internal override bool isOn => m_Enabled;
     }
 
@@ -56,9 +49,5 @@ namespace UnityEngine
     {
         // Calls the named method of this script after `time` seconds of scaled time.
         public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time);
-
-        public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
     }
 }

@@ -177,9 +177,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour target, string method, float delay) =>
             invokes.Add(new PendingInvoke { Target = target, Method = method, Due = scaledTime + delay });
 
-        internal static void CancelInvoke(MonoBehaviour target, string method) =>
-            invokes.RemoveAll(i => ReferenceEquals(i.Target, target) && (method == null || i.Method == method));
-
         static void RunInvokes()
         {
             List<PendingInvoke> due = invokes.Where(i => i.Due <= scaledTime + 1e-9).OrderBy(i => i.Due).ToList();

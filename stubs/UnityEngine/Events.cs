@@ -13,12 +13,10 @@ namespace UnityEngine.Events
         [SerializeField] private List<UnityAction> m_Listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
-        public void RemoveAllListeners() => m_Listeners.Clear();
 
         public void Invoke()
         {
-            // A copy, so listeners may add or remove listeners while it runs.
+            // A copy, so listeners may add listeners while it runs.
             foreach (var call in m_Listeners.ToArray())
                 call();
         }
@@ -30,8 +28,6 @@ namespace UnityEngine.Events
         [SerializeField] private List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
-        public void RemoveAllListeners() => m_Listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

@@ -39,8 +39,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => tagName == tag;
 
-        public bool activeSelf => activeFlag;
-
         public bool activeInHierarchy
         {
             get
@@ -160,19 +158,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            for (Transform t = transformRef; !(t is null); t = t.parentRef)
-            {
-                if (!includeInactive && !t.go.activeInHierarchy)
-                    continue;
-                T found = t.go.GetComponent<T>();
-                if (found != null)
-                    return found;
-            }
-            return default(T);
-        }
-
         // Depth-first, self first; inactive objects are skipped unless asked for.
         internal static void Collect<T>(GameObject go, List<T> into, bool includeInactive, bool firstOnly)
         {
@@ -194,8 +179,6 @@ namespace UnityEngine
                     return;
             }
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         // Calls the named method on every script of this object (disabled ones too), if the object is active.
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

@@ -41,14 +41,10 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => !IsDead(o);
-
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsDead(this);
 
         public override int GetHashCode() => instanceId;
 
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent);
 

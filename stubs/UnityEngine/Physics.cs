@@ -4,11 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// Boxes are world axis-aligned bounds of the rotated boxes; bodies do not rotate except for
-    /// yaw steering by their wheels. A Rigidbody below another one in the hierarchy is carried by
-    /// its transform and forms one compound with its top-most Rigidbody ancestor.
-    /// </summary>
+    // Boxes are world axis-aligned bounds of the rotated boxes; bodies do not rotate except for
+    // yaw steering by their wheels. A Rigidbody below another one in the hierarchy is carried by
+    // its transform and forms one compound with its top-most Rigidbody ancestor.
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
@@ -64,7 +62,7 @@ namespace UnityEngine
         static Dictionary<long, Contact> touching = new Dictionary<long, Contact>();
         static Dictionary<long, Contact> overlapping = new Dictionary<long, Contact>();
 
-        /// <summary>Mass moved by an impulse on this body: its compound's when it is a root.</summary>
+        // Mass moved by an impulse on this body: its compound's when it is a root.
         internal static float MassOf(Rigidbody rb)
         {
             float m = 0f;
@@ -212,7 +210,7 @@ namespace UnityEngine
             Dispatch(nowTouching, nowOverlapping, live);
         }
 
-        /// <summary>World axis-aligned bounds of the box's eight corners.</summary>
+        // World axis-aligned bounds of the box's eight corners.
         static void Bounds(BoxCollider box, out Vector3 min, out Vector3 max)
         {
             Transform t = box.transform;
@@ -282,7 +280,7 @@ namespace UnityEngine
             body.rb.vel = v;
         }
 
-        /// <summary>Holds the body up on its wheels: no sinking below the ground under any wheel.</summary>
+        // Holds the body up on its wheels: no sinking below the ground under any wheel.
         static void Support(Body body, List<Shape> shapes)
         {
             Vector3 offset = body.pos - body.start;
@@ -371,7 +369,7 @@ namespace UnityEngine
                 nowTouching[key] = new Contact { a = a.box, b = b.box, point = point, normal = n, velA = va0, velB = vb0, impulse = impulse };
         }
 
-        /// <summary>Pushes the bodies apart, stops their speed into each other and slows the slide.</summary>
+        // Pushes the bodies apart, stops their speed into each other and slows the slide.
         static void Resolve(Body a, Body b, Vector3 n, float depth, float h)
         {
             float ia = a != null ? a.invMass : 0f, ib = b != null ? b.invMass : 0f;
@@ -446,25 +444,23 @@ namespace UnityEngine
 
         static void SendCollision(string message, Contact c)
         {
-            SendToSide(c.a, message, Describe(c.b, c.a, c.point, c.normal, c.normal * c.impulse, c.velB - c.velA));
-            SendToSide(c.b, message, Describe(c.a, c.b, c.point, -c.normal, c.normal * -c.impulse, c.velA - c.velB));
+            SendToSide(c.a, message, Describe(c.b, c.point, c.normal * c.impulse, c.velB - c.velA));
+            SendToSide(c.b, message, Describe(c.a, c.point, c.normal * -c.impulse, c.velA - c.velB));
         }
 
-        static Collision Describe(Collider other, Collider self, Vector3 point, Vector3 normal, Vector3 impulse, Vector3 relative)
+        static Collision Describe(Collider other, Vector3 point, Vector3 impulse, Vector3 relative)
         {
             var rb = other.attachedRigidbody;
             return new Collision
             {
-                collider = other,
-                rigidbody = rb,
                 gameObject = rb != null ? rb.gameObject : other.gameObject,
                 impulse = impulse,
                 relativeVelocity = relative,
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } },
+                contacts = new[] { new ContactPoint { point = point } },
             };
         }
 
-        /// <summary>Sends to the collider's object and, if different, to its Rigidbody's object.</summary>
+        // Sends to the collider's object and, if different, to its Rigidbody's object.
         static void SendToSide(Collider self, string message, object value)
         {
             if (self == null)

@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         internal Vector3 vel;
         private float m_Mass = 1f;
-        private Vector3 m_CenterOfMass;
         private bool m_UseGravity = true;
         private bool m_IsKinematic;
         private float m_Drag;
@@ -26,11 +25,10 @@ namespace UnityEngine
 
         public Vector3 velocity { get { return vel; } set { vel = value; } }
         public float mass { get { return m_Mass; } set { m_Mass = value; } }
-        public Vector3 centerOfMass { get { return m_CenterOfMass; } set { m_CenterOfMass = value; } }
+        public Vector3 centerOfMass { get; set; }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
         public float drag { get { return m_Drag; } set { m_Drag = value; } }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -61,7 +59,7 @@ namespace UnityEngine
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
-        /// <summary>The nearest Rigidbody on this object or an ancestor.</summary>
+        // The nearest Rigidbody on this object or an ancestor.
         public Rigidbody attachedRigidbody
         {
             get
@@ -89,10 +87,6 @@ namespace UnityEngine
     [Serializable]
     public struct WheelFrictionCurve
     {
-        public float extremumSlip;
-        public float extremumValue;
-        public float asymptoteSlip;
-        public float asymptoteValue;
         public float stiffness;
     }
 
@@ -102,52 +96,32 @@ namespace UnityEngine
         private float m_MotorTorque;
         private float m_BrakeTorque;
         private float m_SteerAngle;
-        private WheelFrictionCurve m_Forward = DefaultCurve();
-        private WheelFrictionCurve m_Sideways = DefaultCurve();
+        private WheelFrictionCurve m_Sideways = new WheelFrictionCurve { stiffness = 1f };
         [NonSerialized] internal bool grounded;
 
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float motorTorque { get { return m_MotorTorque; } set { m_MotorTorque = value; } }
         public float brakeTorque { get { return m_BrakeTorque; } set { m_BrakeTorque = value; } }
-        /// <summary>Degrees about the body's up axis.</summary>
+        // Degrees about the body's up axis.
         public float steerAngle { get { return m_SteerAngle; } set { m_SteerAngle = value; } }
-        public WheelFrictionCurve forwardFriction { get { return m_Forward; } set { m_Forward = value; } }
         public WheelFrictionCurve sidewaysFriction { get { return m_Sideways; } set { m_Sideways = value; } }
-        public bool isGrounded { get { return grounded; } }
-
-        private static WheelFrictionCurve DefaultCurve()
-        {
-            return new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
-        }
     }
 
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
-        /// <summary>Points from the other collider toward this one.</summary>
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
-    /// <summary>Describes the other side of a contact.</summary>
+    // Describes the other side of a contact.
     public class Collision
     {
-        public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get; internal set; }
-        /// <summary>The other side's Rigidbody object if it has one, else its collider's object.</summary>
+        // The other side's Rigidbody object if it has one, else its collider's object.
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject != null ? gameObject.transform : null; } }
-        /// <summary>The impulse this side received to resolve the contact.</summary>
+        // The impulse this side received to resolve the contact.
         public Vector3 impulse { get; internal set; }
-        /// <summary>Other side's velocity minus this side's, before the contact was resolved.</summary>
+        // Other side's velocity minus this side's, before the contact was resolved.
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-        public int contactCount { get { return contacts.Length; } }
-
-        public ContactPoint GetContact(int index)
-        {
-            return contacts[index];
-        }
     }
 }

@@ -24,8 +24,6 @@ namespace UnityEngine
             return state * 0x2545F4914F6CDD1DUL;
         }
 
-        public static void InitState(int seed) { state = Seed(seed); }
-
         // Uniform in [0, 1], both ends included (as Unity).
         public static float value => (Next() >> 40) / (float)((1 << 24) - 1);
 
@@ -37,30 +35,6 @@ namespace UnityEngine
             if (max <= min) return min;
             ulong span = (ulong)((long)max - min);
             return (int)(min + (long)(Next() % span));
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (p.sqrMagnitude <= 1f) return p;
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = insideUnitSphere;
-                    if (p.sqrMagnitude > 1e-4f) return p.normalized;
-                }
-            }
         }
     }
 }

@@ -38,11 +38,6 @@ namespace UnityEngine
                 return (Material[])m_Materials.Clone();
             }
         }
-
-        public Material material
-        {
-            get { var all = materials; return all.Length > 0 ? all[0] : null; }
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -60,21 +55,17 @@ namespace UnityEngine
     public class Material : Object
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private Shader m_Shader;
 
         public Material(Shader shader)
         {
-            m_Shader = shader;
         }
 
         public Material(Material source)
         {
             name = source.name;
             m_Color = source.m_Color;
-            m_Shader = source.m_Shader;
         }
 
-        public Shader shader => m_Shader;
         public Color color { get => m_Color; set => m_Color = value; }
     }
 

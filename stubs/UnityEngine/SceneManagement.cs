@@ -18,7 +18,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public int buildIndex { get; }
-        public string name => buildIndex < 0 ? "" : "Scene" + buildIndex;
     }
 
     public static class SceneManager
@@ -32,7 +31,5 @@ namespace UnityEngine.SceneManagement
             EngineHost.QueueLoad(sceneBuildIndex, op);
             return op;
         }
-
-        public static void LoadScene(int sceneBuildIndex) => EngineHost.QueueLoad(sceneBuildIndex, new AsyncOperation());
     }
 }

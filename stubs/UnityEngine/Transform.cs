@@ -99,10 +99,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale => parentRef is null ? m_LocalScale : Vector3.Scale(parentRef.lossyScale, m_LocalScale);
 
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
@@ -114,10 +110,6 @@ namespace UnityEngine
             Vector3 inParent = parentRef is null ? p : parentRef.InverseTransformPoint(p);
             return Divide(Quaternion.Inverse(m_LocalRotation) * (inParent - m_LocalPosition), m_LocalScale);
         }
-
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         static Vector3 Divide(Vector3 a, Vector3 b) =>
             new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);

@@ -9,11 +9,9 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_BlocksRaycasts = true;
-        [SerializeField] private bool m_Interactable = true;
 
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
     }
 }
 
