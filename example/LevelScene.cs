@@ -88,8 +88,8 @@ namespace Example
             ui.manikinFlyWindow = BuildFlyWindow(c);
             ui.resultWindow = BuildResultWindow(c, ui);
             ui.pauseWindow = MenuScene.BuildSettingsWindow(c, "PauseWindow");
-            ui.leftWindow = BuildLeftWindow(c);
-            ui.backWindow = BuildBackWindow(c, ui);
+            ui.leftWindow = BuildLeftWindow(c, ui);
+            ui.backWindow = Ui.Node("BackWindow", c).AddComponent<BaseWindow>();
             ui.loadingWindow = MenuScene.BuildLoadingWindow(c);
             ui.nitroEffect = BuildNitroEffect(c);
 
@@ -174,19 +174,13 @@ namespace Example
                 .Set("AddScoreSound", (SoundName)"AddScore");
         }
 
-        static LeftWindow BuildLeftWindow(Transform parent)
+        static LeftWindow BuildLeftWindow(Transform parent, GameUIController ui)
         {
             // The level opens it without its store button (there is no store in a level).
             var go = Ui.Node("LeftWindow", parent);
+            Ui.Button("bBack", go.transform, ui.BackPress, "BACK");
             var bMagazine = Ui.Button("bMagazine", go.transform, null, "STORE");
             return go.AddComponent<LeftWindow>().Set("bMagazine", bMagazine.gameObject);
-        }
-
-        static BaseWindow BuildBackWindow(Transform parent, GameUIController ui)
-        {
-            var go = Ui.Node("BackWindow", parent);
-            Ui.Button("bBack", go.transform, ui.BackPress, "BACK");
-            return go.AddComponent<BaseWindow>();
         }
 
         static NitroEffect BuildNitroEffect(Transform parent)

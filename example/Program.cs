@@ -23,6 +23,7 @@ namespace Example
             "  tap NAME             tap a button, by object name or shown text; NAME#k = k-th match\n" +
             "  hold NAME            press and keep holding (Gas, Nitro); release NAME lets go\n" +
             "  tilt X Y Z           accelerometer (flat phone = 0 0 -1; X steers)\n" +
+            "  axis NAME VALUE      a keyboard axis (axis Vertical 1 = up arrow, the gas)\n" +
             "  swipe NAME DX DY     drag on NAME by DX,DY pixels (SwipeArea turns the menu camera)\n" +
             "  pinch [IN|OUT]       two fingers together / apart (zooms the menu camera)\n" +
             "  key NAME             press a key once (Tab = screenshot)\n" +
@@ -113,6 +114,12 @@ namespace Example
                     if (w.Length != 4 || !Number(w[1], out x) || !Number(w[2], out y) || !Number(w[3], out z))
                         return Say("usage: tilt X Y Z (e.g. tilt 0.2 0 -1)");
                     EngineHost.SetAcceleration(new Vector3(x, y, z));
+                    Frames.Run(ShortSeconds);
+                    return true;
+                case "axis":
+                    if (w.Length != 3 || !Number(w[2], out x))
+                        return Say("usage: axis NAME VALUE (e.g. axis Vertical 1)");
+                    EngineHost.SetAxis(w[1], x);
                     Frames.Run(ShortSeconds);
                     return true;
                 case "swipe":

@@ -46,6 +46,8 @@ public class Sounder : MonoBehaviour
 
     void Start()
     {
+        // The saved sound setting, loaded by MainMenuController.Awake, applies to all audio.
+        AudioListener.volume = PlayerData.soundVolume;
         Refresh();
     }
 

@@ -82,6 +82,7 @@ namespace Tests
             // (fly time + 1) x score / 200, as GameController counts it; the shown time is rounded.
             Assert.InRange(coins, (int)((sec + 0.99) * score / 200) - 1, (int)((sec + 1.01) * score / 200) + 1);
             Assert.Contains("bReplay [REPLAY]", results);
+            Assert.DoesNotContain("bBack", results);
             Assert.Contains("[Everyplay] play the last recording", run.After("tap bEverPlay"));
             string menu = run.After("wait 2");
             Assert.Contains("== menu ==", menu);
@@ -100,7 +101,7 @@ namespace Tests
         [Fact]
         public void TiltSteersTheCar()
         {
-            string output = new Play().Run(ToLevel.Concat(new[] { "hold Gas", "wait 1.0", "tilt 0.4 0 -0.9", "wait 1.5" }).ToArray());
+            string output = new Play().Run(ToLevel.Concat(new[] { "axis Vertical 1", "wait 1.0", "tilt 0.4 0 -0.9", "wait 1.5" }).ToArray());
             Assert.Matches(@"heading \d+° right", Tests.Play.After(output, "wait 1.5"));
         }
 
@@ -110,6 +111,7 @@ namespace Tests
             string output = new Play().Run(ToLevel.Concat(new[] { "hold Gas", "wait 1.0", "tap bPause", "wait 2", "tap bBack", "tap bNextCamera" }).ToArray());
             string paused = Tests.Play.After(output, "tap bPause");
             Assert.Contains("PauseWindow", paused);
+            Assert.Contains("LeftWindow\n  button bBack [BACK]", paused);
             Assert.Contains("[Everyplay] pause recording", paused);
                         string view = Regex.Match(paused, "view: .*").Value;
             Assert.Equal(view, Regex.Match(Tests.Play.After(output, "wait 2"), "view: .*").Value);

@@ -160,6 +160,7 @@ namespace Tests
             var save = play.Save();
             Assert.Equal(0, (double)save["musicVolume"], 3);
             Assert.Equal(0, (double)save["soundVolume"], 3);
+            Assert.Contains("sound: Tap (muted)", Play.After(play.Run(Open), "tap bStart"));
         }
 
         [Fact]
