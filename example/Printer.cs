@@ -48,8 +48,7 @@ namespace Example
             {
                 var lines = new List<string>();
                 Describe(t, lines, true);
-                // An open window showing nothing (the level's side panel without its store button)
-                // is left out.
+                // An open window showing nothing (the level's backdrop, BackWindow) is left out.
                 if (lines.Count > 0)
                     o.WriteLine(t.name + Faded(t) + "\n" + string.Join("\n", lines));
             }

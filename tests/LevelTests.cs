@@ -113,7 +113,7 @@ namespace Tests
             Assert.Contains("PauseWindow", paused);
             Assert.Contains("LeftWindow\n  button bBack [BACK]", paused);
             Assert.Contains("[Everyplay] pause recording", paused);
-                        string view = Regex.Match(paused, "view: .*").Value;
+            string view = Regex.Match(paused, "view: .*").Value;
             Assert.Equal(view, Regex.Match(Tests.Play.After(output, "wait 2"), "view: .*").Value);
             string resumed = Tests.Play.After(output, "tap bBack");
             Assert.Contains("DefaultWindow", resumed);
