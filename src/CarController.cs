@@ -179,9 +179,13 @@ public class CarController : MonoBehaviour
             gasPressed = ControlLogic.GetGasInputAccess(Mathf.Abs(Input.GetAxis("Vertical")) > 0f);
         }
 
-        // Drag opposes horizontal motion on x and z by a fixed amount per second, and on y only
-        // while moving up, so falling is never slowed.
+        // Drag opposes horizontal motion on x and z by a fixed amount per second, never past rest,
+        // and on y only while moving up, so falling is never slowed.
         Vector3 dragSpped = new Vector3(Mathf.Sign(-rb.velocity.x) * Drag.x, rb.velocity.y >= 0f ? -Drag.y : 0, Mathf.Sign(-rb.velocity.z) * Drag.z) * Time.fixedDeltaTime;
+        if (Mathf.Abs(dragSpped.x) > Mathf.Abs(rb.velocity.x))
+            dragSpped.x = -rb.velocity.x;
+        if (Mathf.Abs(dragSpped.z) > Mathf.Abs(rb.velocity.z))
+            dragSpped.z = -rb.velocity.z;
         rb.velocity += dragSpped;
     }
 

@@ -18,6 +18,7 @@ public class EngineSound : MonoBehaviour
 
 
     private float nitroCurrentTime;
+    private Tween nitroStopTween;
 
     private void ChangeVolume(float value)
     {
@@ -32,6 +33,7 @@ public class EngineSound : MonoBehaviour
         engineSource.volume = PlayerData.soundVolume;
         engineSource.Play();
         nitroSource.pitch = startNitroPitch;
+        nitroSource.volume = PlayerData.soundVolume;
     }
 
     public void SpeedChanged(float pitchRange)
@@ -44,6 +46,9 @@ public class EngineSound : MonoBehaviour
     {
         // Resumes the nitro clip from where it stopped last time.
         nitroSource.time = nitroCurrentTime;
+        // A stop still fading out would stop this start when it completes.
+        if (nitroStopTween != null)
+            nitroStopTween.Kill();
         nitroSource.DOPitch(startNitroPitch, .06f);
         nitroSource.Play();
     }
@@ -52,7 +57,7 @@ public class EngineSound : MonoBehaviour
     {
         // Stores the playhead before stopping so the next start continues from it.
         nitroCurrentTime = nitroSource.time;
-        nitroSource.DOPitch(0f, .06f).OnComplete(() =>
+        nitroStopTween = nitroSource.DOPitch(0f, .06f).OnComplete(() =>
         {
             nitroSource.Stop();
         });

@@ -30,8 +30,8 @@ public class GameUIController : MonoBehaviour {
     /// </summary>
     private System.Action LastOpenWindowMethod;
     /// <summary>
-    /// Holds Open methods, top being the screen now shown; BackPress pops twice, so it needs at
-    /// least two entries.
+    /// Holds Open methods, top being the screen now shown; BackPress pops twice, so it acts only on
+    /// two entries or more.
     /// </summary>
     private Stack<System.Action> BackStack;
 
@@ -54,9 +54,8 @@ public class GameUIController : MonoBehaviour {
     public void OpenNavigation() {
         CloseLastOpenedWindow();
         BackStack.Push(OpenNavigation);
-        // Adds a fresh handler on every call and never removes it, so each later open of
-        // defaultWindow runs SetPause(false) once per earlier call.
-        defaultWindow.OpenWindowCompleteEvent += () => { MainGameController.current.SetPause(false); };
+        // Replaces the handler on every call, so each open of defaultWindow runs SetPause(false) once.
+        defaultWindow.OpenWindowCompleteEvent = () => { MainGameController.current.SetPause(false); };
         // SetUpdate(true) runs the delay on unscaled time, so screens still open while SetPause
         // has timeScale at 0.
         DOVirtual.DelayedCall(baseTimeOpen, () => {
@@ -74,7 +73,7 @@ public class GameUIController : MonoBehaviour {
     public void OpenFlyManikin() {
         CloseLastOpenedWindow();
         BackStack.Push(OpenFlyManikin);
-        defaultWindow.OpenWindowCompleteEvent += () => { MainGameController.current.SetPause(false); };
+        defaultWindow.OpenWindowCompleteEvent = () => { MainGameController.current.SetPause(false); };
         DOVirtual.DelayedCall(baseTimeOpen, () => {
             LastOpenWindowMethod = OpenFlyManikin;
             manikinFlyWindow.OpenWindow(baseTimeOpen);
@@ -112,6 +111,7 @@ public class GameUIController : MonoBehaviour {
 
     public void CloseResults() {
         resultWindow.CloseWindow(baseTimeOpen);
+        backWindow.CloseWindow(baseTimeOpen);
     }
 
     public void OpenPause() {
@@ -147,11 +147,13 @@ public class GameUIController : MonoBehaviour {
 
     /// <summary>
     /// Pops the current screen, then pops and reruns the one below; the rerun Open pushes itself
-    /// back. With one entry the second Pop throws InvalidOperationException.
+    /// back. With one entry there is nothing below, and nothing happens.
     /// </summary>
     public void BackPress() {
         if (BackStack.Count > 1) {
             CloseLastOpenedWindow();
+        } else {
+            return;
         }
 
         BackStack.Pop();

@@ -98,7 +98,7 @@ public class GarageWindow: BaseWindow
 			Sounder.Play2D(FineUpgrateCar);
 			UpdateAllParams(info, data);
 
-			Analitics.BuyUpgradeCar(PlayerData.IdActiveCar, "Speed");
+			Analitics.BuyUpgradeCar(idShowedCar, "Speed");
 		}
 		else
 		{
@@ -120,7 +120,7 @@ public class GarageWindow: BaseWindow
 			++data.nowPowerLevel;
 			UpdateAllParams(info, data);
 
-			Analitics.BuyUpgradeCar(PlayerData.IdActiveCar, "Nitro");
+			Analitics.BuyUpgradeCar(idShowedCar, "Nitro");
 		}
 		else
 		{
@@ -142,7 +142,7 @@ public class GarageWindow: BaseWindow
 			++data.nowMobilityLevel;
 			UpdateAllParams(info, data);
 
-			Analitics.BuyUpgradeCar(PlayerData.IdActiveCar, "Mobility");
+			Analitics.BuyUpgradeCar(idShowedCar, "Mobility");
 		}
 		else
 		{

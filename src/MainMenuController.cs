@@ -284,6 +284,9 @@ public class MainMenuController : MonoBehaviour {
     public void BackPress() {
         if (BackStack.Count > 1) {
             CloseLastOpenedWindow();
+        } else if (LastOpenWindowMethod != OpenNoMoneyPopup) {
+            // Only the first screen is on the stack: there is nothing to go back to.
+            return;
         }
 
         // The popup has no stack entry, so only one pop is made and the screen under it is

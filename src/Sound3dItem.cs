@@ -63,5 +63,7 @@ public class Sound3dItem : MonoBehaviour
         playing = false;
         if (PlaySoundIsStoppedEvent != null)
             PlaySoundIsStoppedEvent(transform);
+        // Each play subscribes its own handler, so a stop ends them.
+        PlaySoundIsStoppedEvent = null;
     }
 }

@@ -155,11 +155,11 @@ public class Sounder : MonoBehaviour
             }
         }
 
-        // With every flat source busy, a random one is taken over; its loop flag is left from its
-        // previous clip.
+        // With every flat source busy, a random one is taken over with the new item's loop flag.
         var k = sources2D[UnityEngine.Random.Range(0, Sources2DCount)];
 
         k.clip = clip;
+        k.loop = item.isLoop;
         k.Play();
     }
 
@@ -176,8 +176,8 @@ public class Sounder : MonoBehaviour
             {
                 sources3D[i].transform.SetParent(newParent);
                 sources3D[i].transform.localPosition = localPoint;
-                // A handler is added on each play, so handlers build up on a reused item; it
-                // returns the item under the 3D parent once stopped.
+                // A handler is added on each play and the item drops it once run; it returns the
+                // item under the 3D parent once stopped.
                 sources3D[i].PlaySoundIsStoppedEvent += (trans) => trans.SetParent(parent3D);
                 sources3D[i].Play(clip, time);
                 return;
@@ -191,11 +191,10 @@ public class Sounder : MonoBehaviour
 
         var clip = item.audio;
 
-        // Only flat sources are checked, and a source counts by its assigned clip even after it
-        // has finished.
+        // Only flat sources are checked, and a source counts only while it plays that clip.
         for (int i = 0; i < sources2D.Length; i++)
         {
-            if (sources2D[i].clip == clip)
+            if (sources2D[i].clip == clip && sources2D[i].isPlaying)
             {
                 return true;
             }

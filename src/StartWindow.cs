@@ -14,6 +14,9 @@ public class StartWindow: BaseWindow
 	{
 		if(base.CloseWindow(sec))
 		{
+			// An opening still running is stopped, so it does not bring the logo and button back.
+			if(animOpenClose != null)
+				animOpenClose.Kill();
 			animOpenClose = DOTween.Sequence();
 			// Only position is tweened on close. The logo scale stays at 1.
 			animOpenClose = DOTween.Sequence().SetUpdate(true).Append(DOVirtual.Float(0, 800, 0.4f, value => {logo.anchoredPosition= new Vector2(0, value);}).SetEase(Ease.InQuart))

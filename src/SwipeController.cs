@@ -25,6 +25,8 @@ public class SwipeController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     /// </summary>
     static bool IsDrag = false;
     static int DraggedIdSwipeObject = 0;
+    // Enabled controllers, which share the axes by name.
+    static int EnabledCount = 0;
 
     public bool IsActionObject = false;
 
@@ -39,6 +41,7 @@ public class SwipeController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     }
 
     void OnEnable() {
+        EnabledCount++;
         CreateVirtualAxis();
     }
 
@@ -84,9 +87,19 @@ public class SwipeController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
         DraggedIdSwipeObject = gameObject.GetInstanceID();
 
         EventDataID = eventData.pointerId;
-        // pointerId is used as an index into Input.touches; this holds only when ids are small and
-        // contiguous, and a mouse pointer id (negative) would throw.
-        EventDataLastPosition = Input.touches[EventDataID].position;
+        EventDataLastPosition = PointerPosition();
+    }
+
+    /// <summary>
+    /// The position of the touch whose finger made the pointer; a pointer with no touch is the
+    /// mouse.
+    /// </summary>
+    Vector2 PointerPosition() {
+        foreach (Touch touch in Input.touches) {
+            if (touch.fingerId == EventDataID)
+                return touch.position;
+        }
+        return Input.mousePosition;
     }
 
     public void OnPointerUp(PointerEventData eventData) {
@@ -139,11 +152,11 @@ public class SwipeController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
         }
 
         Vector2 delta = EventDataLastPosition;
-        delta = Input.touches[EventDataID].position - EventDataLastPosition;
+        delta = PointerPosition() - EventDataLastPosition;
         // Screen-relative, so the same swipe gives the same axis value at any resolution.
         delta.x = delta.x / Screen.width;
         delta.y = delta.y / Screen.height;
-        EventDataLastPosition = Input.touches[EventDataID].position;
+        EventDataLastPosition = PointerPosition();
         UpdateVirtualAxis(delta);
     }
 
@@ -168,8 +181,9 @@ public class SwipeController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     }
 
     void OnDisable() {
-        // Unregisters by name, so disabling one controller removes axes any other controller still
-        // holds a reference to.
+        // Unregisters by name, so only the last enabled controller removes the shared axes.
+        if (--EnabledCount > 0)
+            return;
         if (UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.AxisExists(horizontalAxisName))
             UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.UnRegisterVirtualAxis(horizontalAxisName);
         if (UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.AxisExists(verticalAxisName))

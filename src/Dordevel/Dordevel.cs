@@ -91,7 +91,8 @@ namespace Dordevel
 			_isEnabled = true;
 			_isBannerEnabled = needBanner;
 
-			if (!_inited) {
+			// Requested on the first enabling, which may follow an init with ads disabled.
+			if (_interstitial == null) {
 				if (_isBannerEnabled)
 					RequestBanner ();
 				RequestInterstitial ();
@@ -137,6 +138,7 @@ namespace Dordevel
 		{
 			if (_isEnabled) {
 				_interstitial.OnAdClosed -= HandleAdClosed;
+				_interstitial.Destroy ();
 				RequestInterstitial ();
 			}
 		}

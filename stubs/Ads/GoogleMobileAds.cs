@@ -121,5 +121,11 @@ namespace GoogleMobileAds.Api
             if (OnAdClosed != null)
                 OnAdClosed(this, EventArgs.Empty);
         }
+
+        public void Destroy()
+        {
+            Debug.Log("[ads] interstitial " + adUnitId + " destroyed");
+            loaded = false;
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input (axes, acceleration, touches, keys), set by the host.
+// Stand-in for the Unity engine: Input (axes, acceleration, touches, keys, the mouse), set by
+// the host; the console host has no mouse, so it stays at the origin.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +33,8 @@ namespace UnityEngine
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
 
         public static Vector3 acceleration { get; internal set; }
+
+        public static Vector3 mousePosition { get; internal set; }
 
         public static Touch[] touches => (Touch[])touchList.Clone();
 
