@@ -187,9 +187,12 @@ namespace Tests
         [Fact]
         public void SwipeTurnsTheMenuCameraAndPinchMovesIt()
         {
-            string output = new Play().Run(With("swipe SwipeArea 300 0", "wait 1", "swipe SwipeArea 0 0", "pinch OUT"));
+            string output = new Play().Run(With("swipe SwipeArea 300 0", "wait 1", "swipe SwipeArea 0 0", "pinch OUT",
+                "hold SwipeArea", "wait 0.5", "release SwipeArea"));
             Assert.Matches(@"camera turn pitch 0\.0 yaw [1-9]\d\.\d, zoom 30\.0", Play.After(output, "swipe SwipeArea 0 0"));
             Assert.Matches(@"zoom 2\d\.\d", Play.After(output, "pinch OUT"));
+            // A press with no touch under it (a mouse) is no drag to track.
+            Assert.DoesNotContain("Exception", output);
         }
 
         [Fact]

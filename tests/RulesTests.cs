@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 
 namespace Tests
@@ -153,6 +154,35 @@ namespace Tests
                 UnityPurchasing.TestPurchasesPay = false;
             }
             Assert.Equal(550, PlayerData.GetNowMoney());
+        }
+
+        [Fact]
+        public void BackWithOnlyTheFirstScreenOnTheStackStaysThere()
+        {
+            Assert.Null(Record.Exception(() => MainMenuController.current.BackPress()));
+        }
+
+        [Fact]
+        public void SwipeFollowsItsOwnFingerAndSharedAxesOutliveADisabledController()
+        {
+            var first = new GameObject("TestSwipe1").AddComponent<SwipeController>();
+            var second = new GameObject("TestSwipe2").AddComponent<SwipeController>();
+            EngineHost.RunFrame();
+            second.enabled = false;
+            Assert.True(CrossPlatformInputManager.AxisExists("Mouse X"));
+
+            // Finger 3 is the only touch, so it stands at index 0; it moves by a tenth of the screen.
+            EngineHost.SetTouches(new Touch { fingerId = 3, position = new Vector2(100, 100), phase = TouchPhase.Began });
+            EngineHost.PointerDown(first.gameObject, 3);
+            EngineHost.SetTouches(new Touch { fingerId = 3, position = new Vector2(100 + Screen.width / 10f, 100), phase = TouchPhase.Moved });
+            EngineHost.RunFrame();
+            float turn = CrossPlatformInputManager.GetAxis("Mouse X");
+            EngineHost.PointerUp(first.gameObject, 3);
+            EngineHost.SetTouches();
+            UnityEngine.Object.Destroy(first.gameObject);
+            UnityEngine.Object.Destroy(second.gameObject);
+            EngineHost.RunFrame();
+            Assert.InRange(turn, 13.7f, 13.8f);
         }
 
         [Fact]
