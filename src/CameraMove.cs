@@ -46,7 +46,7 @@ public class CameraMove : MonoBehaviour
   /// </summary>
   void LateUpdate()
   {
-    RotateTo += new Vector3(CrossPlatformInputManager.GetAxis("Mouse Y"), CrossPlatformInputManager.GetAxis("Mouse X"), 0f);
+    RotateTo += new Vector3(CrossPlatformInputManager.GetAxis(MagicNumbers.AxisY), CrossPlatformInputManager.GetAxis(MagicNumbers.AxisX), 0f);
     RotateTo = ClampXAngle(RotateTo);
 
     // Moves only part of the way each frame. At 60 fps t is about 0.033, so about 3% of the
@@ -58,7 +58,7 @@ public class CameraMove : MonoBehaviour
     // Pinch input moves the camera along its local z, kept within the range set for
     // minPositionCameraZ and maxPositionCameraZ.
     myTransform.localPosition = myTransform.localPosition.SetZ(
-      Mathf.Clamp(myTransform.localPosition.z + CrossPlatformInputManager.GetAxis("DistanceFinger"), minPositionCameraZ, maxPositionCameraZ)
+      Mathf.Clamp(myTransform.localPosition.z + CrossPlatformInputManager.GetAxis(MagicNumbers.AxisDistanceFingers), minPositionCameraZ, maxPositionCameraZ)
       );
   }
 

@@ -145,7 +145,7 @@ public class CarController : MonoBehaviour
     {
         // Velocity magnitude is scaled by 0.092 and converted by 3.6 into the displayed speed
         // unit; fullMaxSpeed and maxSpeed must be in this same unit.
-        _currentSpeed = rb.velocity.magnitude * 0.092f * 3.6f;
+        _currentSpeed = rb.velocity.magnitude * 0.092f * MagicNumbers.KMPH;
         {
             // Ratio of current to total top speed drives engine pitch; above fullMaxSpeed it
             // exceeds 1 and pitch passes maxPitch.
@@ -314,7 +314,7 @@ public class CarController : MonoBehaviour
     //устанавливает и добавляет мощности попадания
     private void OnCollisionEnter(Collision body)
     {
-        if (body.transform.CompareTag("Manikin"))
+        if (body.transform.CompareTag(MagicNumbers.TagManikin))
         {
             // Pushes back the impulse taken from the dummy so the car does not stop on it.
             rb.AddForce(body.impulse * (-1), ForceMode.Impulse);

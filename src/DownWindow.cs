@@ -121,7 +121,7 @@ public class DownWindow : BaseWindow {
 	public void OpenWindow(float sec, bool WithGarage)
 	{
 		// Attempt count is shown against a fixed maximum of 10.
-		Trying.text = string.Format("{0}/{1}", PlayerData.GetNowManikin(), 10);
+		Trying.text = string.Format("{0}/{1}", PlayerData.GetNowManikin(), MagicNumbers.MaxManikinAds);
 
 		bGarage.gameObject.SetActive(WithGarage);
 		OpenWindow(sec);
@@ -163,21 +163,21 @@ public class DownWindow : BaseWindow {
 	public void AddMoneyHandler(int count, TypeGoods typeGoods)
 	{
 		// Once attempts reach 10 the refill timer stops.
-		if(PlayerData.GetNowManikin() >= 10)
+		if(PlayerData.GetNowManikin() >= MagicNumbers.MaxManikinAds)
 		{
-			TimerBase.RemoveTimer("FewManikin");
+			TimerBase.RemoveTimer(MagicNumbers.TimerFewManikin);
 		}
-		Trying.text = string.Format("{0}/{1}", PlayerData.GetNowManikin(), 10);
+		Trying.text = string.Format("{0}/{1}", PlayerData.GetNowManikin(), MagicNumbers.MaxManikinAds);
 	}
 
 	public void RemoveMoneyHandler(int count, TypeGoods typeGoods)
 	{
-		if (PlayerData.GetNowManikin() < 10)
+		if (PlayerData.GetNowManikin() < MagicNumbers.MaxManikinAds)
 		{
 			// Spending an attempt below 10 starts a 120 s refill timer named "FewManikin".
-			TimerBase.AddTimer("FewManikin", new Timer(120, 120));
+			TimerBase.AddTimer(MagicNumbers.TimerFewManikin, new Timer(120, 120));
 		}
-		Trying.text = string.Format("{0}/{1}", PlayerData.GetNowManikin(), 10);
+		Trying.text = string.Format("{0}/{1}", PlayerData.GetNowManikin(), MagicNumbers.MaxManikinAds);
 	}
 
 	public void TryStartPlay()
@@ -195,7 +195,7 @@ public class DownWindow : BaseWindow {
 
 	void LateUpdate()
 	{
-		Timer fewManikinTimer = TimerBase.GetTimer("FewManikin");
+		Timer fewManikinTimer = TimerBase.GetTimer(MagicNumbers.TimerFewManikin);
 		if (fewManikinTimer == null)
 		{
 			timerText.text = string.Empty;
@@ -208,7 +208,7 @@ public class DownWindow : BaseWindow {
 			{
 				// Each completed timer tick grants one attempt, clamped so attempts never exceed
 				// 10; e.g. 3 ticks at 8 attempts give 2.
-				PlayerData.AddMoney(Mathf.Clamp(fewManikinTimer.QueueComplite.Count, 0, 10 - PlayerData.GetNowManikin()), TypeGoods.Manikin);
+				PlayerData.AddMoney(Mathf.Clamp(fewManikinTimer.QueueComplite.Count, 0, MagicNumbers.MaxManikinAds - PlayerData.GetNowManikin()), TypeGoods.Manikin);
 
 				// Cleared after granting so the same ticks are not counted again next frame.
 				fewManikinTimer.QueueComplite.Clear();

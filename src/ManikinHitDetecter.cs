@@ -48,7 +48,7 @@ public class ManikinHitDetecter : MonoBehaviour
     void OnCollisionEnter(Collision col)
     {
         // Contacts between parts of the same manikin never score or end flight.
-        if (!col.transform.CompareTag("Manikin"))
+        if (!col.transform.CompareTag(MagicNumbers.TagManikin))
         {
             nowForceHit = col.impulse.magnitude;
 
@@ -76,13 +76,13 @@ public class ManikinHitDetecter : MonoBehaviour
 
     void OnCollisionExit(Collision col)
     {
-        if (!col.transform.CompareTag("Manikin"))
+        if (!col.transform.CompareTag(MagicNumbers.TagManikin))
             _IsFly = true;
     }
 
     void OnCollisionStay(Collision col)
     {
-        if (!col.transform.CompareTag("Manikin"))
+        if (!col.transform.CompareTag(MagicNumbers.TagManikin))
             _IsFly = false;
     }
 }

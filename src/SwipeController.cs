@@ -10,9 +10,9 @@ using Random = UnityEngine.Random;
 /// </summary>
 [RequireComponent(typeof(Image))]
 public class SwipeController : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
-    [SerializeField] private string horizontalAxisName = "Mouse X";
-    [SerializeField] private string verticalAxisName = "Mouse Y";
-    [SerializeField] private string distanceFingerAxisName = "DistanceFinger";
+    [SerializeField] private string horizontalAxisName = MagicNumbers.AxisX;
+    [SerializeField] private string verticalAxisName = MagicNumbers.AxisY;
+    [SerializeField] private string distanceFingerAxisName = MagicNumbers.AxisDistanceFingers;
 
 
     private UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.VirtualAxis m_HorizontalVirtualAxis;
