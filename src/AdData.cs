@@ -49,8 +49,6 @@ public static class AdData{
 
     }
     
-    private static EventHandler<EventArgs> dp;
-
     /// <summary>
     /// Creates each ad object only if it is missing, so repeated calls reuse them.
     /// </summary>

@@ -25,9 +25,7 @@ public static class Analitics
     /// </summary>
     static void InitializeFirebase()
     {
-        string googlePlayPackageName = String.Empty;
-
-        googlePlayPackageName = "GOOGLE";
+        string googlePlayPackageName = "GOOGLE";
     }
 
     #region Уровни

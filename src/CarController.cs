@@ -146,11 +146,9 @@ public class CarController : MonoBehaviour
         // Velocity magnitude is scaled by 0.092 and converted by 3.6 into the displayed speed
         // unit; fullMaxSpeed and maxSpeed must be in this same unit.
         _currentSpeed = rb.velocity.magnitude * 0.092f * MagicNumbers.KMPH;
-        {
-            // Ratio of current to total top speed drives engine pitch; above fullMaxSpeed it
-            // exceeds 1 and pitch passes maxPitch.
-            EngineSound.SpeedChanged(_currentSpeed / fullMaxSpeed);
-        }
+        // Ratio of current to total top speed drives engine pitch; above fullMaxSpeed it exceeds 1
+        // and pitch passes maxPitch.
+        EngineSound.SpeedChanged(_currentSpeed / fullMaxSpeed);
 
         // Without nitro, holding gas past maxSpeed bleeds 1% of velocity per physics step to hold
         // the cap.

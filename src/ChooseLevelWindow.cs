@@ -87,8 +87,7 @@ public class ChooseLevelWindow : BaseWindow {
 			LevelButon LevelButon = Instantiate(prefabLevels, parentForLevels).GetComponent<LevelButon>();
 			LevelButon.transform.localScale = Vector3.one;
 
-            int temp = i;
-			LevelButon.Init(temp);
+			LevelButon.Init(i);
 		}
 	}
 }

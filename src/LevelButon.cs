@@ -48,9 +48,6 @@ public class LevelButon : MonoBehaviour
         {
             bBuy.gameObject.SetActive(true);
 
-            // Not read afterwards.
-            bool haveMoney = PlayerData.IsEnoughtMoneyForRemove(info.price, info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Money);
-
             // Black price text here, whereas the garage uses red for unaffordable prices.
             bBuy.SetValue(info.price, Color.black);
             bBuy.SetMoneyType(info.isDiamondPrice ? TypeGoods.Diamond : TypeGoods.Money);

@@ -36,8 +36,8 @@ public class ManikinHitDetecter : MonoBehaviour
         minForceHit = param.hit.minForceHit;
         maxForceHit = param.hit.maxForceHit;
         transform.GetComponent<Rigidbody>().mass = param.mass;
-        
-            range = maxForceHit - minForceHit;
+
+        range = maxForceHit - minForceHit;
 
 
         // Starts as flying so a part that never touches anything does not block fly time.

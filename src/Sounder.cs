@@ -12,18 +12,16 @@ public class Sounder : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        var temp = GetComponent<Sounder>();
-
         if(_current != null)
         {
-            if (temp != _current)
+            if (this != _current)
             {
                 Destroy(gameObject);
             }
         }
         else
         {
-            _current = temp;
+            _current = this;
             // The volume subscription is made once, by the surviving instance only.
             PlayerData.SoundVolumeChangedEvent += (value) => Volume = value;
             DontDestroyOnLoad(_current);
@@ -112,7 +110,6 @@ public class Sounder : MonoBehaviour
 
     #endregion
     #region Properizes
-    private static System.Action<float> ec;
 
     public static float Volume
     {
@@ -156,11 +153,11 @@ public class Sounder : MonoBehaviour
         }
 
         // With every flat source busy, a random one is taken over with the new item's loop flag.
-        var k = sources2D[UnityEngine.Random.Range(0, Sources2DCount)];
+        var source = sources2D[UnityEngine.Random.Range(0, Sources2DCount)];
 
-        k.clip = clip;
-        k.loop = item.isLoop;
-        k.Play();
+        source.clip = clip;
+        source.loop = item.isLoop;
+        source.Play();
     }
 
     void _Play3D(string name, float time, Transform newParent, Vector3 localPoint)

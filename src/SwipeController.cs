@@ -151,8 +151,7 @@ public class SwipeController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
             return;
         }
 
-        Vector2 delta = EventDataLastPosition;
-        delta = PointerPosition() - EventDataLastPosition;
+        Vector2 delta = PointerPosition() - EventDataLastPosition;
         // Screen-relative, so the same swipe gives the same axis value at any resolution.
         delta.x = delta.x / Screen.width;
         delta.y = delta.y / Screen.height;
