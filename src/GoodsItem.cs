@@ -12,8 +12,8 @@ public class GoodsItem : MonoBehaviour {
     [SerializeField] TypeGoods typeGoods;
     [SerializeField] public StoreGoodsKey Key;
     private void Awake() {
-        var tmp = ico.sprite.textureRect.size;
-        ico.rectTransform.sizeDelta = new Vector2(tmp.x / tmp.y * ico.rectTransform.sizeDelta.y, ico.rectTransform.sizeDelta.y);
+        var spriteSize = ico.sprite.textureRect.size;
+        ico.rectTransform.sizeDelta = new Vector2(spriteSize.x / spriteSize.y * ico.rectTransform.sizeDelta.y, ico.rectTransform.sizeDelta.y);
     }
 
     public void SetAsExample(StoreItems.StoreItem item) {

@@ -112,12 +112,12 @@ public class ManikinScript : MonoBehaviour
     {
         // Flying only when every part is off non-manikin colliders; with no detectors it counts as
         // flying.
-        bool a = true;
+        bool allFly = true;
         for (int i = 0; i < hitDetecters.Length; i++)
         {
-            a &= hitDetecters[i].IsFly;
+            allFly &= hitDetecters[i].IsFly;
         }
-        return a;
+        return allFly;
     }
 
     void HitDetected(string bodyPartHit, Transform hitTransform)

@@ -15,11 +15,11 @@ public class PlatformScript : MonoBehaviour {
         if (activeCar != null)
             Destroy(activeCar);
 
-        Transform g = (activeCar = Instantiate(CarsList.GetCarInfo(idCar).PrefabPlatformCar, parentForCars)).transform;
+        Transform carTransform = (activeCar = Instantiate(CarsList.GetCarInfo(idCar).PrefabPlatformCar, parentForCars)).transform;
 
         // Resets the local transform so the prefab sits at the mount point whatever its saved
         // pose.
-        g.localPosition = g.localEulerAngles = Vector3.zero;
-        g.localScale = Vector3.one;
+        carTransform.localPosition = carTransform.localEulerAngles = Vector3.zero;
+        carTransform.localScale = Vector3.one;
     }
 }

@@ -133,8 +133,8 @@ public class StoreWindow : BaseWindow
 		for (int i = 0; i < StoreItems.GetCountItems; i++) {
 			StoreItems.StoreItem storeItem = StoreItems.Get (i);
 			if (storeItem.productType != MyProductType.Free) { // Бесплатные товары убраны
-				GameObject prefab = Instantiate (prefabGoods, parentGoodsItem);
-				GoodsItem good = prefab.GetComponent<GoodsItem> ();
+				GameObject goodsObject = Instantiate (prefabGoods, parentGoodsItem);
+				GoodsItem good = goodsObject.GetComponent<GoodsItem> ();
 				good.transform.localScale = Vector3.one;
 				good.SetAsExample (storeItem);
 			}
