@@ -175,7 +175,8 @@ public class GameUIController : MonoBehaviour {
             loadlevel(level);
         };
         CloseLastOpenedWindow();
-        // Not SetUpdate(true), so while timeScale is 0 this delay does not advance.
+        // SetUpdate(true), unlike LoadLevel in MainMenuController, so the delay also runs while the
+        // results screen holds timeScale at 0.
         DOVirtual.DelayedCall(0.5f, () => { loadingWindow.OpenWindow(0.3f); }).SetUpdate(true);
     }
 
