@@ -60,25 +60,25 @@ public class DownWindow : BaseWindow {
 			CarsList.CarItem car = CarsList.GetCarInfo(disableForMax[i]);
 			PlayerData.CarData boughtCar = PlayerData.GetBoughtCar(disableForMax[i]);
 
-			int temp;
+			int nextLevel;
 			// Each stat is checked only if a next level exists; at the last level no price is
 			// read.
-			temp = boughtCar.nowSpeedLevel + 1;
-			if (temp < car.speed.values.Length)
+			nextLevel = boughtCar.nowSpeedLevel + 1;
+			if (nextLevel < car.speed.values.Length)
 			{
-				enoughtMoney |= PlayerData.IsEnoughtMoneyForRemove(car.speed.prices[temp], car.speed.isDiamondPrice[temp] ? TypeGoods.Diamond : TypeGoods.Money);
+				enoughtMoney |= PlayerData.IsEnoughtMoneyForRemove(car.speed.prices[nextLevel], car.speed.isDiamondPrice[nextLevel] ? TypeGoods.Diamond : TypeGoods.Money);
 			}
-			temp = boughtCar.nowPowerLevel + 1;
-			if (temp < car.power.values.Length)
+			nextLevel = boughtCar.nowPowerLevel + 1;
+			if (nextLevel < car.power.values.Length)
 			{
-				enoughtMoney |= PlayerData.IsEnoughtMoneyForRemove(car.power.prices[temp], car.power.isDiamondPrice[temp] ? TypeGoods.Diamond : TypeGoods.Money);
+				enoughtMoney |= PlayerData.IsEnoughtMoneyForRemove(car.power.prices[nextLevel], car.power.isDiamondPrice[nextLevel] ? TypeGoods.Diamond : TypeGoods.Money);
 			}
-			temp = boughtCar.nowMobilityLevel + 1;
-			if (temp < car.mobility.values.Length)
+			nextLevel = boughtCar.nowMobilityLevel + 1;
+			if (nextLevel < car.mobility.values.Length)
 			{
-				enoughtMoney |= PlayerData.IsEnoughtMoneyForRemove(car.mobility.prices[temp], car.mobility.isDiamondPrice[temp] ? TypeGoods.Diamond : TypeGoods.Money);
+				enoughtMoney |= PlayerData.IsEnoughtMoneyForRemove(car.mobility.prices[nextLevel], car.mobility.isDiamondPrice[nextLevel] ? TypeGoods.Diamond : TypeGoods.Money);
 			}
-		};
+		}
 
 		for(int i = 0; i < ids.Count; i++)
 		{

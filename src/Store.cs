@@ -126,6 +126,6 @@ public class Store : IStoreListener {
         DOVirtual.DelayedCall(1, () => Init(), true);
     }
 
-    public void OnPurchaseFailed(Product i, PurchaseFailureReason p) {
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason) {
     }
 }
